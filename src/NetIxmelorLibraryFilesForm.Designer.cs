@@ -50,7 +50,6 @@ namespace EvsaLia
             // 
             this.downloadButon.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.downloadButon.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.downloadButon.Enabled = false;
             this.downloadButon.Location = new System.Drawing.Point(194, 4);
             this.downloadButon.Name = "downloadButon";

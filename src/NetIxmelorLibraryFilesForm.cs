@@ -608,9 +608,10 @@ namespace EvsaLia
                 }
             }
 
-            // No worker is created, so the button's OK result simply closes the dialog.
+            // No worker is created, so the dialog simply closes with OK.
             if (works.Count == 0)
             {
+                this.DialogResult = DialogResult.OK;
                 return;
             }
 
@@ -643,11 +644,12 @@ namespace EvsaLia
 
         private void NetIxmelorLibraryFilesForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // The Download and Abort buttons carry DialogResult values. Clearing DialogResult
+            // Abort carries a DialogResult value. Clearing DialogResult and cancelling the close
             // while a worker exists keeps the modal dialog open until the work finishes.
             if (downloadWorker != null)
             {
                 this.DialogResult = DialogResult.None;
+                e.Cancel = true;
             }
         }
     }
