@@ -33,9 +33,9 @@ namespace EvsaLia.Tests
             timer.Stop();
             try
             {
-                if (steps.Count == 0 || DateTime.Now > deadline)
+                if (DateTime.Now > deadline)
                     throw new Exception("Dialog left open: " + form.Text);
-                if (steps.Peek()(form))
+                if (steps.Count > 0 && steps.Peek()(form))
                     steps.Dequeue();
             }
             catch (Exception ex)
@@ -44,6 +44,18 @@ namespace EvsaLia.Tests
                 form.Close();
             }
             timer.Start();
+        }
+
+        /// <summary>A step that waits for a form of type T.</summary>
+        public static Func<Form, bool> On<T>(Func<T, bool> step) where T : Form
+        {
+            return form => form is T && step((T)form);
+        }
+
+        /// <summary>A step that waits for a message box and hands on its text.</summary>
+        public static Func<Form, bool> OnMessage(Func<Form, string, bool> step)
+        {
+            return form => MessageText(form) != null && step(form, MessageText(form));
         }
 
         public static T Find<T>(Form form, string name) where T : Control
@@ -62,7 +74,7 @@ namespace EvsaLia.Tests
         }
 
         /// <summary>The text of an open message box (Mono keeps it in a private field).</summary>
-        public static string MessageText(Form form)
+        private static string MessageText(Form form)
         {
             FieldInfo field = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             return field == null ? null : (string)field.GetValue(form);

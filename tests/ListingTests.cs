@@ -17,7 +17,7 @@ namespace EvsaLia.Tests
             using (var folder = new TestFolder())
             {
                 folder.WriteSampleListing("demo-secret.xml");
-                folder.Write("demo-wrong.xml", "<NetIxmelorAnnotFileList><Status>Invalid user or password.</Status></NetIxmelorAnnotFileList>");
+                folder.WriteRefusal("demo-wrong.xml");
                 var library = new NetIxmelorDownLoadLibrary(folder.Library, false, null, null, null, null);
                 library.NetIxmelorAnnotationListingUrlBase = folder.Url("{0}-{1}.xml");
                 library.RemoveEntry = NetIxmelorDownLoadLibrary.RemoveNetIxmelorEntry;
@@ -51,7 +51,7 @@ namespace EvsaLia.Tests
                 try
                 {
                     folder.WriteSampleListing("demo-secret.xml");
-                    folder.Write("demo-wrong.xml", "<NetIxmelorAnnotFileList><Status>Invalid user or password.</Status></NetIxmelorAnnotFileList>");
+                    folder.WriteRefusal("demo-wrong.xml");
                     File.WriteAllText(setting, folder.Url("{0}-{1}.xml") + "\n");
                     var reader = new NetIxmelorLibraryFiles { StoreDirectory = folder.Library };
                     reader.RemoveEntry = (kind, entry) => kind == NetIxmelorLibraryFiles.NameOrValue.NAME && entry.StartsWith("Mapping10K");

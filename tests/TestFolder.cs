@@ -61,7 +61,13 @@ namespace EvsaLia.Tests
             return Write(name, xml.ToString());
         }
 
-        public string Annotation(string type, string file)
+        /// <summary>The server's answer to a refused account: Status "Invalid user or password.".</summary>
+        public string WriteRefusal(string name)
+        {
+            return Write(name, "<NetIxmelorAnnotFileList><Status>Invalid user or password.</Status></NetIxmelorAnnotFileList>");
+        }
+
+        private string Annotation(string type, string file)
         {
             return "<Annotation type=\"" + type + "\"><File name=\"" + file + "\" date=\"2026-01-02T03:04:05\" size=\"123\">"
                 + "<URL size=\"45\">" + Zip(file) + "</URL></File></Annotation>";
