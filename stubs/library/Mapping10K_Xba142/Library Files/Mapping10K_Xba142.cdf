@@ -1,0 +1,1 @@
+[CDF] sample array dropped by RemoveNetIxmelorEntry

@@ -1,0 +1,1 @@
+[CDF] sample library file of Mouse430_2

@@ -1,0 +1,1 @@
+[CDF] sample library file of Rat230_2
