@@ -9,14 +9,6 @@ namespace EvsaLia.Tests
 {
     public class DialogTests
     {
-        private static NetIxmelorDownLoadLibrary Library(TestFolder folder)
-        {
-            var library = new NetIxmelorDownLoadLibrary(folder.Library, false, null, null, null, null);
-            library.NetIxmelorAnnotationListingUrlBase = folder.Url("{0}-{1}.xml");
-            library.RemoveEntry = NetIxmelorDownLoadLibrary.RemoveNetIxmelorEntry;
-            return library;
-        }
-
         private static Func<Form, bool> Account(string email, string password)
         {
             return Dialogs.On<NetIxmelorAccountInfoForm>(form =>
@@ -57,7 +49,7 @@ namespace EvsaLia.Tests
                 using (new Dialogs(Account("demo", "secret"),
                     CheckAndDownload(list => rows = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray(), "HG-U133A")))
                 {
-                    accepted = Library(folder).DownloadLibrary(ref email, ref password,
+                    accepted = folder.NewLibrary().DownloadLibrary(ref email, ref password,
                         new List<string> { "library files" }, new List<string> { "Library Files", "Annotation Files" });
                 }
 
@@ -81,7 +73,7 @@ namespace EvsaLia.Tests
                     Dialogs.OnMessage((box, text) => { shown = text; return Dialogs.Click(box, "Retry"); }),
                     Dialogs.On<NetIxmelorAccountInfoForm>(form => Dialogs.Click(form, "Cancel"))))
                 {
-                    accepted = Library(folder).DownloadLibrary(ref email, ref password, new List<string>(), new List<string>());
+                    accepted = folder.NewLibrary().DownloadLibrary(ref email, ref password, new List<string>(), new List<string>());
                 }
 
                 Assert.False(accepted);
@@ -113,7 +105,7 @@ namespace EvsaLia.Tests
                 var missing = new LibraryFileDetail { FileName = "a.csv", URL = folder.Zip("a.csv"), FileDate = new DateTime(2000, 1, 1) };
                 var set = new LibraryFileDetailList("A") { current, missing };
                 var completed = new List<LibraryFileDetailList>();
-                var library = Library(folder);
+                var library = folder.NewLibrary();
                 library.OnDownloadCompleted += s => { lock (completed) completed.Add(s); };
 
                 using (new Dialogs(CheckAndDownload(list => { }, "A")))

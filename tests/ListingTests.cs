@@ -18,9 +18,7 @@ namespace EvsaLia.Tests
             {
                 folder.WriteSampleListing("demo-secret.xml");
                 folder.WriteRefusal("demo-wrong.xml");
-                var library = new NetIxmelorDownLoadLibrary(folder.Library, false, null, null, null, null);
-                library.NetIxmelorAnnotationListingUrlBase = folder.Url("{0}-{1}.xml");
-                library.RemoveEntry = NetIxmelorDownLoadLibrary.RemoveNetIxmelorEntry;
+                var library = folder.NewLibrary();
 
                 Dictionary<string, LibraryFileDetailList> sets;
                 string error;

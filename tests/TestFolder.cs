@@ -20,6 +20,18 @@ namespace EvsaLia.Tests
             Directory.CreateDirectory(Library);
         }
 
+        /// <summary>
+        /// A library on this folder, reading the listing "{user}-{password}.xml" and dropping what
+        /// RemoveNetIxmelorEntry drops.
+        /// </summary>
+        public NetIxmelorDownLoadLibrary NewLibrary()
+        {
+            var library = new NetIxmelorDownLoadLibrary(Library, false, null, null, null, null);
+            library.NetIxmelorAnnotationListingUrlBase = Url("{0}-{1}.xml");
+            library.RemoveEntry = NetIxmelorDownLoadLibrary.RemoveNetIxmelorEntry;
+            return library;
+        }
+
         public string Url(string name)
         {
             return new Uri(Root).AbsoluteUri + "/" + name;
