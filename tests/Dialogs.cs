@@ -55,7 +55,11 @@ namespace EvsaLia.Tests
         /// <summary>A step that waits for a message box and hands on its text.</summary>
         public static Func<Form, bool> OnMessage(Func<Form, string, bool> step)
         {
-            return form => MessageText(form) != null && step(form, MessageText(form));
+            return form =>
+            {
+                string text = MessageText(form);
+                return text != null && step(form, text);
+            };
         }
 
         public static T Find<T>(Form form, string name) where T : Control
