@@ -301,7 +301,7 @@ namespace EvsaLia
             {
                 netIxmelorAnnotationListingUrl = NetIxmelorAnnotationListingUrlBase;
             }
-            return netIxmelorAnnotationListingUrl.Replace("{0}", userEmail).Replace("{1}", userPwd);
+            return netIxmelorAnnotationListingUrl.Replace("{0}", Uri.EscapeDataString(userEmail)).Replace("{1}", Uri.EscapeDataString(userPwd));
         }
 
         public static bool RemoveNetIxmelorEntry(string arrayName, LibraryFileDetail libraryFile)

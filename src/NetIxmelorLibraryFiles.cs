@@ -51,7 +51,7 @@ namespace EvsaLia
             {
                 netIxmelorAnnotationListingUrl = NetIxmelorAnnotationListingUrlBase;
             }
-            return netIxmelorAnnotationListingUrl.Replace("{0}", userEmail).Replace("{1}", userPwd);
+            return netIxmelorAnnotationListingUrl.Replace("{0}", Uri.EscapeDataString(userEmail)).Replace("{1}", Uri.EscapeDataString(userPwd));
         }
 
         public bool RetrieveLibraryFileList(string userEmail, string userPwd,

@@ -34,6 +34,10 @@ namespace EvsaLia.Tests
                 Assert.Equal(45, cdf.ZipFileSize);
                 Assert.False(File.Exists(Path.Combine(folder.Library, "NetIxmelorAnnotFileList.xml")));
 
+                File.Copy(Path.Combine(folder.Root, "demo-secret.xml"), Path.Combine(folder.Root, "demo-p#1.xml"));
+                Assert.True(library.GetAllLibraryFilesInfo("demo", "p#1", out sets, out error));
+                Assert.Equal(2, sets.Count);
+
                 Assert.False(library.GetAllLibraryFilesInfo("demo", "wrong", out sets, out error));
                 Assert.Equal("Invalid user or password.", error);
                 Assert.Null(sets);
@@ -65,6 +69,9 @@ namespace EvsaLia.Tests
                     Assert.Equal(123, set[0].FileSize);
                     Assert.Equal(45, set[0].ZipFileSize);
                     Assert.Empty(Directory.GetFiles(folder.Library));
+
+                    File.Copy(Path.Combine(folder.Root, "demo-secret.xml"), Path.Combine(folder.Root, "demo-p#1.xml"));
+                    Assert.True(reader.RetrieveLibraryFileList("demo", "p#1", null, null));
 
                     Assert.False(reader.RetrieveLibraryFileList("demo", "wrong", null, null));
                     Assert.Equal("Invalid user or password.", reader.ErrorMessage);
