@@ -28,7 +28,7 @@ namespace EvsaLia
             get { return _netIxmelorAnnotationListingUrlBase; }
             set { _netIxmelorAnnotationListingUrlBase = value; }
         }
-        private string _netIxmelorAnnotationListingUrlBase = "http://annotations.example/analysis/downloads/netaffxapi/GetFileList.jsp?license=IXMELOR&user={0}&password={1}";
+        private string _netIxmelorAnnotationListingUrlBase = "https://annotations.example/analysis/downloads/netaffxapi/GetFileList.jsp?license=IXMELOR&user={0}&password={1}";
 
         private readonly string _proxyFullAddress = string.Empty;
         private readonly string _proxyUser = string.Empty;

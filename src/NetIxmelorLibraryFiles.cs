@@ -17,7 +17,7 @@ namespace EvsaLia
             VALUE
         };
 
-        private const string NetIxmelorAnnotationListingUrlBase = "http://annotations.example/analysis/downloads/netaffxapi/GetFileList.jsp?license=IXMELOR&user={0}&password={1}";
+        private const string NetIxmelorAnnotationListingUrlBase = "https://annotations.example/analysis/downloads/netaffxapi/GetFileList.jsp?license=IXMELOR&user={0}&password={1}";
         private Dictionary<string,LibraryFileDetailList> libraryFiles;
 
         public RemoveEntryDelegate RemoveEntry;
