@@ -239,7 +239,8 @@ namespace EvsaLia
 
         private void DownloadCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            DownloadWorkerData data = e.Result as DownloadWorkerData;
+            // Result throws when the work ended in an exception; the queued sets are still reported.
+            DownloadWorkerData data = e.Error == null ? e.Result as DownloadWorkerData : workerData;
             ResetUI(data);
         }
 

@@ -157,10 +157,13 @@ namespace EvsaLia.Tests
                 var set = new LibraryFileDetailList("Evil") { new LibraryFileDetail { FileName = "x", URL = folder.Zip("evil", "../x") } };
                 string shown = null;
                 DialogResult result;
-                using (var form = new NetIxmelorLibraryFilesForm(new[] { set }, folder.Library, false))
-                using (new Dialogs(CheckAndDownload(list => { }, "Evil"),
+                var unreached = new LibraryFileDetailList("Unreached");
+                using (var form = new NetIxmelorLibraryFilesForm(new[] { set, unreached }, folder.Library, false))
+                using (new Dialogs(CheckAndDownload(list => { }, "Evil", "Unreached"),
                     Dialogs.OnMessage((box, text) => { shown = text; return Dialogs.Click(box, "OK"); })))
                 {
+                    // A handler that throws ends the work; the dialog still reports and closes.
+                    form.OnDownloadCompleted += s => { throw new InvalidOperationException(); };
                     result = form.ShowDialog();
                 }
 
@@ -168,6 +171,7 @@ namespace EvsaLia.Tests
                 Assert.Equal(DownloadStatus.Failed, set.Status);
                 Assert.False(File.Exists(Path.Combine(folder.Root, "x")));
                 Assert.Contains("Evil", shown);
+                Assert.Contains("Unreached", shown);
             }
         }
     }
