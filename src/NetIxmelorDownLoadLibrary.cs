@@ -64,6 +64,7 @@ namespace EvsaLia
             {
                 libraryFilesForm.OnDownloadCompleted -= _noFilesDownloadedAction;
             }
+            libraryFilesForm.Dispose();
         }
 
         public bool DownloadLibrary(ref string netIxmelorEmail, ref string netIxmelorPwd, List<string> filterTypes, List<string> downloadTypes, string requiredType = null)
@@ -78,10 +79,14 @@ namespace EvsaLia
             {
                 var netIxmelorAccountForm = new NetIxmelorAccountInfoForm(netIxmelorEmail, netIxmelorPwd);
                 if (netIxmelorAccountForm.ShowDialog() != DialogResult.OK)
+                {
+                    netIxmelorAccountForm.Dispose();
                     break;
+                }
 
                 netIxmelorEmail = netIxmelorAccountForm.Email.Trim();
                 netIxmelorPwd = netIxmelorAccountForm.Password.Trim();
+                netIxmelorAccountForm.Dispose();
 
                 string errMessage;
                 if (!RetrieveLibraryFileList(netIxmelorEmail, netIxmelorPwd, filterTypes, downloadTypes, out allLibraryFiles, out errMessage))

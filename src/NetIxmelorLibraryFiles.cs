@@ -150,8 +150,8 @@ namespace EvsaLia
                                         {
                                             if (inAnnotationFile)
                                             {
-                                                fileDate = DateTime.MaxValue;
-                                                DateTime.TryParse(reader.Value.ToLower(), out fileDate);
+                                                if (!DateTime.TryParse(reader.Value.ToLower(), out fileDate))
+                                                    fileDate = DateTime.MaxValue;
                                             }
                                         }
                                         else if ((name == "URL") && (reader.Name == "size"))

@@ -393,16 +393,15 @@ namespace EvsaLia
                         {
                             FileInfo fInfo = new FileInfo(filePath);
                             DateTime lwTime = fInfo.LastWriteTime;
-                            // Sub-second precision is dropped and the local write time is labelled
-                            // UTC, so ToLocalTime shifts it by the local offset. At UTC+2, a
-                            // 10:00:00.7 write compares as 12:00:00.
+                            // Sub-second precision is dropped: a 10:00:00.7 local write compares as
+                            // 10:00:00.
                             DateTime localLibFile = new DateTime(lwTime.Year,
                                                                  fInfo.LastWriteTime.Month,
                                                                  fInfo.LastWriteTime.Day,
                                                                  fInfo.LastWriteTime.Hour,
                                                                  fInfo.LastWriteTime.Minute,
                                                                  fInfo.LastWriteTime.Second,
-                                                                 DateTimeKind.Utc);
+                                                                 DateTimeKind.Local);
                             if (localLibFile.ToLocalTime() > f.FileDate)
                             {
                                 continue;
