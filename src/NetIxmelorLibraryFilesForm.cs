@@ -239,8 +239,9 @@ namespace EvsaLia
 
         private void DownloadCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Result throws when the work ended in an exception; the queued sets are still reported.
-            DownloadWorkerData data = e.Error == null ? e.Result as DownloadWorkerData : workerData;
+            // Result is workerData, but reading it throws when the work ended in an exception, so the
+            // field is read instead and the queued sets are still reported.
+            DownloadWorkerData data = workerData;
             ResetUI(data);
         }
 
@@ -402,7 +403,7 @@ namespace EvsaLia
                                                                  fInfo.LastWriteTime.Minute,
                                                                  fInfo.LastWriteTime.Second,
                                                                  DateTimeKind.Local);
-                            if (localLibFile.ToLocalTime() > f.FileDate)
+                            if (localLibFile > f.FileDate)
                             {
                                 continue;
                             }
