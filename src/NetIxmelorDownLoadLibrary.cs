@@ -16,12 +16,12 @@ namespace EvsaLia
         public delegate bool RemoveEntryDelegate(string arrayName, LibraryFileDetail libraryFile);
 
         private readonly string _libraryPath;
-        private Action<LibraryFileDetailList> _noFilesDownloadedAction;
+        private Action<LibraryFileDetailList> _downloadCompletedAction;
         public RemoveEntryDelegate RemoveEntry;
         public event Action<LibraryFileDetailList> OnDownloadCompleted
         {
-            add { _noFilesDownloadedAction += value; }
-            remove { _noFilesDownloadedAction -= value; }
+            add { _downloadCompletedAction += value; }
+            remove { _downloadCompletedAction -= value; }
         }
         public string NetIxmelorAnnotationListingUrlBase
         {
@@ -52,17 +52,17 @@ namespace EvsaLia
                 throw new Exception(String.Format("No right to download to libary folder: {0}", _libraryPath));
             }
             var libraryFilesForm = new NetIxmelorLibraryFilesForm(libraryFilesForDownload, _libraryPath, false, requiredType);
-            if (_noFilesDownloadedAction != null)
+            if (_downloadCompletedAction != null)
             {
-                libraryFilesForm.OnDownloadCompleted += _noFilesDownloadedAction;
+                libraryFilesForm.OnDownloadCompleted += _downloadCompletedAction;
             }
             libraryFilesForm.ProxyAddress = _proxyFullAddress;
             libraryFilesForm.ProxyUser = _proxyUser;
             libraryFilesForm.ProxyPassword = _proxyPassword;
             libraryFilesForm.ShowDialog();
-            if (_noFilesDownloadedAction != null)
+            if (_downloadCompletedAction != null)
             {
-                libraryFilesForm.OnDownloadCompleted -= _noFilesDownloadedAction;
+                libraryFilesForm.OnDownloadCompleted -= _downloadCompletedAction;
             }
             libraryFilesForm.Dispose();
         }
@@ -196,10 +196,10 @@ namespace EvsaLia
                     xPathDocument = new XPathDocument(xmlReader);
                 }
                 var navigator = xPathDocument.CreateNavigator();
-                var statusNodeOrError = navigator.SelectSingleNode("NetIxmelorAnnotFileList/Status");
-                if (statusNodeOrError != null && !string.IsNullOrEmpty(statusNodeOrError.Value))
+                var statusNode = navigator.SelectSingleNode("NetIxmelorAnnotFileList/Status");
+                if (statusNode != null && !string.IsNullOrEmpty(statusNode.Value))
                 {
-                    errorMessage = statusNodeOrError.Value;
+                    errorMessage = statusNode.Value;
                     allLibraryFilesInfo = null;
                     return false;
                 }

@@ -39,9 +39,9 @@ namespace EvsaLia
                 string configFilePath = Path.Combine(Application.StartupPath, "NetIxmelorAnnotationListingUrl");
                 if (File.Exists(configFilePath))
                 {
-                    TextReader readerStreamReader = new StreamReader(configFilePath);
-                    netIxmelorAnnotationListingUrl = readerStreamReader.ReadLine();
-                    readerStreamReader.Close();
+                    TextReader streamReader = new StreamReader(configFilePath);
+                    netIxmelorAnnotationListingUrl = streamReader.ReadLine();
+                    streamReader.Close();
                 }
             }
             catch
