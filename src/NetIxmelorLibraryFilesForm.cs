@@ -241,8 +241,7 @@ namespace EvsaLia
         {
             // Result is workerData, but reading it throws when the work ended in an exception, so the
             // field is read instead and the queued sets are still reported.
-            DownloadWorkerData data = workerData;
-            ResetUI(data);
+            ResetUI(workerData);
         }
 
         /// <summary>
@@ -333,9 +332,6 @@ namespace EvsaLia
                 status = false;
             }
 
-            web = null;
-            z = null;
-
             return status;
         }
 
@@ -397,11 +393,11 @@ namespace EvsaLia
                             // Sub-second precision is dropped: a 10:00:00.7 local write compares as
                             // 10:00:00.
                             DateTime localLibFile = new DateTime(lwTime.Year,
-                                                                 fInfo.LastWriteTime.Month,
-                                                                 fInfo.LastWriteTime.Day,
-                                                                 fInfo.LastWriteTime.Hour,
-                                                                 fInfo.LastWriteTime.Minute,
-                                                                 fInfo.LastWriteTime.Second,
+                                                                 lwTime.Month,
+                                                                 lwTime.Day,
+                                                                 lwTime.Hour,
+                                                                 lwTime.Minute,
+                                                                 lwTime.Second,
                                                                  DateTimeKind.Local);
                             if (localLibFile > f.FileDate)
                             {
