@@ -77,16 +77,14 @@ namespace EvsaLia
             var identityVerified = false;
             while (!identityVerified)
             {
-                var netIxmelorAccountForm = new NetIxmelorAccountInfoForm(netIxmelorEmail, netIxmelorPwd);
-                if (netIxmelorAccountForm.ShowDialog() != DialogResult.OK)
+                using (var netIxmelorAccountForm = new NetIxmelorAccountInfoForm(netIxmelorEmail, netIxmelorPwd))
                 {
-                    netIxmelorAccountForm.Dispose();
-                    break;
-                }
+                    if (netIxmelorAccountForm.ShowDialog() != DialogResult.OK)
+                        break;
 
-                netIxmelorEmail = netIxmelorAccountForm.Email.Trim();
-                netIxmelorPwd = netIxmelorAccountForm.Password.Trim();
-                netIxmelorAccountForm.Dispose();
+                    netIxmelorEmail = netIxmelorAccountForm.Email.Trim();
+                    netIxmelorPwd = netIxmelorAccountForm.Password.Trim();
+                }
 
                 string errMessage;
                 if (!RetrieveLibraryFileList(netIxmelorEmail, netIxmelorPwd, filterTypes, downloadTypes, out allLibraryFiles, out errMessage))
